@@ -25,7 +25,7 @@ namespace ObjectVolumeController.Patcher
         public static AudioPlayerPlaceable shower = new AudioPlayerPlaceable("Shower");
         public static AudioPlayerPlaceable romanticTable = new AudioPlayerPlaceable("RomanticTable");
 
-        private static readonly AudioPlayerGrabbable[] items = { boombox, walkman };
+        private static readonly AudioPlayerGrabbable[] grabbables = { boombox, walkman };
         private static readonly AudioPlayerPlaceable[] furniture = { recordPlayer, television, discoBall, shower, romanticTable };
 
         public static Dictionary<AudioPlayerTypeBase, Func<bool>> audioPlayers = new Dictionary<AudioPlayerTypeBase, Func<bool>>
@@ -43,7 +43,7 @@ namespace ObjectVolumeController.Patcher
         [HarmonyPatch(typeof(GrabbableObject), nameof(GrabbableObject.Start)), HarmonyPostfix]
         private static void RegisterItem(GrabbableObject __instance)
         {
-            foreach (AudioPlayerGrabbable audioPlayer in items)
+            foreach (AudioPlayerGrabbable audioPlayer in grabbables)
             {
                 if (__instance.itemProperties.itemName == audioPlayer.name && Register(audioPlayer, __instance.GetComponentsInChildren<AudioSource>()))
                     audioPlayer.items.Add(__instance);
@@ -103,7 +103,7 @@ namespace ObjectVolumeController.Patcher
 
             PlayerControllerB player = StartOfRound.Instance.localPlayerController;
 
-            foreach (AudioPlayerGrabbable audioPlayer in items)
+            foreach (AudioPlayerGrabbable audioPlayer in grabbables)
             {
                 if (audioPlayer.items.Contains(player.currentlyHeldObjectServer))
                     return audioPlayer;
