@@ -227,9 +227,9 @@ namespace ObjectVolumeController.Config
                     }
 
                     // Removals leave runs of blank lines; collapses them to at most one blank
-                    // line.
-                    while (file.Contains("\n\n\n"))
-                        file = file.Replace("\n\n\n", "\n\n");
+                    // line, with either line ending.
+                    while (file.Contains("\n\n\n") || file.Contains("\r\n\r\n\r\n"))
+                        file = file.Replace("\n\n\n", "\n\n").Replace("\r\n\r\n\r\n", "\r\n\r\n");
 
                     File.WriteAllText(path, file);
 
